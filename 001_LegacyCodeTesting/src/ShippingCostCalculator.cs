@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using Microsoft.EntityFrameworkCore;
+
+namespace LegacyCodeTesting {
+
+	public class ShippingCostCalculator {
+		/// <summary>
+		/// Calculates shipping/other costs. Just means for calling shipping related methods, noth the main focus of the method. 
+		/// </summary>
+		/// <param name="prod">The product being calculated</param>
+		/// <param name="qty">The quantity of items</param>
+		/// <param name="urg">The urgency of the shipping</param>
+		/// <returns>Returns the total cost incurred by the order. </returns>
+		public decimal CalcShipping(Product prod, int qty, ShippingUrgency urg, DateTime ShipDate) {
+
+			// FirstOrDefault gives null when no customer matches prod.CustId, and the Addresses
+			// access below then throws.
+			Customer customer = (from cust in CustEntities.Customers
+						  .Include(c => c.Addresses)
+						  where cust.CustomerId == prod.CustId
+						  select cust).FirstOrDefault();
+
+			int urgCost = prod.UrgencyCost(urg);
+			// First throws unless the customer has an address whose AddressType is "S".
+			int shippingCost = ShippingStrategy.DestCost(customer.Addresses.First(a => a.AddressType == "S"));
+			int timeCost = ShippingStrategy.TimeCost(ShipDate, DateTime.Now);
+			int prodCost = prod.ProdCost();
+
+			// The int sum is multiplied by qty before conversion to decimal, so it can overflow.
+			// With the fixed values, (14 + 14 + 12 + 14) * 2 = 108.
+			decimal totalCost = (urgCost + shippingCost + timeCost + prodCost) * qty;
+
+			return totalCost;
+		}
+
+		/// <summary>
+		/// One context per calculator, created with the instance and never disposed here.
+		/// </summary>
+		private LegacyCodeTesting.CustomerContext CustEntities = new LegacyCodeTesting.CustomerContext();
+	}
+}
