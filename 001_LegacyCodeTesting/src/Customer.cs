@@ -9,6 +9,14 @@ namespace LegacyCodeTesting {
 		public virtual ICollection<Address> Addresses { get; set; }
 	}
 
+	public class Address {
+		public int AddressId { get; set; }
+		public int CustomerId { get; set; }
+		public string AddressType { get; set; }
+		public string City { get; set; }
+		public string Country { get; set; }
+	}
+
 	/// <summary>
 	/// Every instance connects through the hard-coded SQL Server connection string in
 	/// OnConfiguring, so no options are passed in.

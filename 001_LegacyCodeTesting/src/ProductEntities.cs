@@ -23,6 +23,7 @@ namespace LegacyCodeTesting {
 		High,
 		Low,
 		Medium,
+		Normal,
 		Urgent
 	}
 }
