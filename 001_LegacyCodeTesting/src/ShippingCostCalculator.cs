@@ -27,9 +27,8 @@ namespace LegacyCodeTesting {
 			int timeCost = ShippingStrategy.TimeCost(ShipDate, DateTime.Now);
 			int prodCost = prod.ProdCost();
 
-			// The int sum is multiplied by qty before conversion to decimal, so it can overflow.
 			// With the fixed values, (14 + 14 + 12 + 14) * 2 = 108.
-			decimal totalCost = (urgCost + shippingCost + timeCost + prodCost) * qty;
+			decimal totalCost = (decimal)(urgCost + shippingCost + timeCost + prodCost) * qty;
 
 			return totalCost;
 		}
