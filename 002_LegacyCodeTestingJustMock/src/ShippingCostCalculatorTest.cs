@@ -69,6 +69,37 @@ namespace LegacyCodeTesting.JustMock
         }
 
         /// <summary>
+        ///A customer with no shipping ("S") address is not priced
+        ///</summary>
+        [TestMethod()]
+        public void CalcShippingWithoutShippingAddressTest()
+        {
+            CustomerContext mockedEntities = new CustomerContext();
+            Mock.Arrange(() => mockedEntities.Customers)
+                .IgnoreInstance()
+                .ReturnsCollection(new List<Customer>
+                {
+                    new Customer { CustomerId = 1, Addresses = new List<Address> { new Address { AddressType = "B" } } }
+                });
+
+            Product prod = new Product { CustId = 1 };
+            Assert.ThrowsExactly<InvalidOperationException>(
+                () => new ShippingCostCalculator().CalcShipping(prod, 1, ShippingUrgency.Normal, DateTime.Now));
+        }
+
+        /// <summary>
+        ///The query in CalcShipping rests on this model: Customer.Addresses through Address.CustomerId
+        ///</summary>
+        [TestMethod()]
+        public void CustomerContextModelTest()
+        {
+            var addresses = new CustomerContext().Model.FindEntityType(typeof(Customer)).FindNavigation(nameof(Customer.Addresses));
+
+            Assert.AreEqual(typeof(Address), addresses.TargetEntityType.ClrType);
+            Assert.AreEqual(nameof(Address.CustomerId), addresses.ForeignKey.Properties[0].Name);
+        }
+
+        /// <summary>
         /// Customer 1 matches prod.CustId, so the calculator's customer lookup finds this record
         /// and its single address.
         /// </summary>
