@@ -57,7 +57,6 @@ namespace Telerik.JustMock {
 			Expression target = call != null ? call.Object : member.Expression;
 			IEnumerable<Expression> args = call != null ? call.Arguments : Enumerable.Empty<Expression>();
 			var arrangement = new Arrangement<T> {
-				Value = default(T),
 				Instance = target == null ? null : Evaluate(target),
 				Args = args.Select(a => a is MethodCallExpression m && m.Method.DeclaringType == typeof(Arg) ? anyArgument : Evaluate(a)).ToArray()
 			};
@@ -93,7 +92,7 @@ namespace Telerik.JustMock {
 				return true;
 			}
 			Type returnType = ((MethodInfo)__originalMethod).ReturnType;
-			__result = match != null ? match.Value : returnType.IsValueType ? Activator.CreateInstance(returnType) : null;
+			__result = match?.Value ?? (returnType.IsValueType ? Activator.CreateInstance(returnType) : null);
 			return false;
 		}
 	}
