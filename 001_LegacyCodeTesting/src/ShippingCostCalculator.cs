@@ -14,12 +14,11 @@ namespace LegacyCodeTesting {
 		/// <returns>Returns the total cost incurred by the order. </returns>
 		public decimal CalcShipping(Product prod, int qty, ShippingUrgency urg, DateTime ShipDate) {
 
-			// FirstOrDefault gives null when no customer matches prod.CustId, and the Addresses
-			// access below then throws.
+			// First throws when no customer matches prod.CustId.
 			Customer customer = (from cust in CustEntities.Customers
 						  .Include(c => c.Addresses)
 						  where cust.CustomerId == prod.CustId
-						  select cust).FirstOrDefault();
+						  select cust).First();
 
 			int urgCost = prod.UrgencyCost(urg);
 			// First throws unless the customer has an address whose AddressType is "S".
