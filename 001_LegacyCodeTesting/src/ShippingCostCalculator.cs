@@ -6,7 +6,7 @@ namespace LegacyCodeTesting {
 
 	public class ShippingCostCalculator {
 		/// <summary>
-		/// Calculates shipping/other costs. Just means for calling shipping related methods, noth the main focus of the method. 
+		/// Calculates shipping/other costs. Just means for calling shipping related methods, not the main focus of the method. 
 		/// </summary>
 		/// <param name="prod">The product being calculated</param>
 		/// <param name="qty">The quantity of items</param>
@@ -27,14 +27,12 @@ namespace LegacyCodeTesting {
 			int prodCost = prod.ProdCost();
 
 			// With the fixed values, (14 + 14 + 12 + 14) * 2 = 108.
-			decimal totalCost = (decimal)(urgCost + shippingCost + timeCost + prodCost) * qty;
-
-			return totalCost;
+			return (decimal)(urgCost + shippingCost + timeCost + prodCost) * qty;
 		}
 
 		/// <summary>
 		/// One context per calculator, created with the instance and never disposed here.
 		/// </summary>
-		private LegacyCodeTesting.CustomerContext CustEntities = new LegacyCodeTesting.CustomerContext();
+		private CustomerContext CustEntities = new CustomerContext();
 	}
 }
