@@ -54,7 +54,7 @@ namespace LegacyCodeTesting.JustMock
             Mock.Arrange(() => ShippingStrategy.DestCost(Arg.IsAny<Address>())).Returns(3);
             // DateTime.Now is a static property, so faking it needs JustMock's elevated profiler
             // mode; the fixed date keeps the result independent of when the test runs.
-            Mock.Arrange((() => DateTime.Now)).Returns(DateTime.Parse("1953/05/31"));
+            Mock.Arrange(() => DateTime.Now).Returns(DateTime.Parse("1953/05/31"));
             CustomerContext mockedEntities = new CustomerContext();
             // IgnoreInstance applies this arrangement to every CustomerContext, including any the
             // calculator creates internally, not just mockedEntities.
@@ -120,8 +120,7 @@ namespace LegacyCodeTesting.JustMock
                 Addresses = addresses
             };
 
-            List<Customer> customers = new List<Customer> { firstCustomer };
-            return customers;
+            return new List<Customer> { firstCustomer };
         }
 
     }
